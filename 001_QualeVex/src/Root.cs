@@ -285,9 +285,9 @@ namespace QualeVex
 	{
         if (!commander.execCommand(Message, Client))
         {
-            return ChatType.CHAT_HIDE;
+            return ChatType.ChatNone;
         }
-        return ChatType.CHAT_SHOW;
+        return ChatType.ChatContinue;
 	}
 
      System.Timers.Timer mapSwitch = new System.Timers.Timer();

@@ -27,11 +27,11 @@ namespace ServerAdmin
         {
             if (!commander.execCommand(Message, Client))
             {
-                return ChatType.Rcon;
+                return ChatType.ChatNone;
             }
             else
             {
-                return ChatType.Communications;
+                return ChatType.ChatContinue;
             }
         }
     }
