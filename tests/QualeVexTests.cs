@@ -37,7 +37,7 @@ namespace Tests
         {
             String output = Run("chat 0 !gametype mp_nowhere tdm", "chat 0 !gametype mp_seatown nothing");
 
-            Assert.Equal(2, output.Split(new[] { "could'nt find the map or dsr" }, StringSplitOptions.None).Length - 1);
+            Assert.Equal(2, Count(output, "could'nt find the map or dsr"));
             Assert.DoesNotContain("Loaded map", output);
             Assert.False(File.Exists(Rotation));
         }

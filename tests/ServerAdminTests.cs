@@ -32,11 +32,6 @@ namespace Tests
             Run("connect 0110000100000001 50 Alice", "chat 0 !rel");
         }
 
-        private static Int32 Count(String Text, String Part)
-        {
-            return Text.Split(new[] { Part }, StringSplitOptions.None).Length - 1;
-        }
-
         [Fact]
         public void EveryJoinIsAnnouncedAndANewPlayerHasNoWarnings()
         {

@@ -72,6 +72,11 @@ namespace Tests
             return text;
         }
 
+        public static Int32 Count(String Text, String Part)
+        {
+            return Text.Split(new[] { Part }, StringSplitOptions.None).Length - 1;
+        }
+
         /// <summary>
         /// A running server on mp_dome with no players, and the data files as shipped.
         /// </summary>
