@@ -36,8 +36,11 @@ namespace Tests
         public void GametypeRefusesAMapOrDsrThatIsNotThere()
         {
             String output = Run("chat 0 !gametype mp_nowhere tdm", "chat 0 !gametype mp_seatown nothing");
-
             Assert.Equal(2, Count(output, "could'nt find the map or dsr"));
+
+            // ServerAdmin's permissions refuse a plain player before QualeVex sees the line.
+            output += Run("connect 0110000100000002 120 Bob", "chat 1 !gametype mp_seatown tdm", "chat 1 !mapseatown");
+            Assert.Equal(2, Count(output, "-> Bob: Server: ^2You don't have permission to use that"));
             Assert.DoesNotContain("Loaded map", output);
             Assert.False(File.Exists(Rotation));
         }

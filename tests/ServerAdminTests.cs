@@ -73,6 +73,10 @@ namespace Tests
             Assert.Contains("-> Alice: Server: ^2Carol's ^7ping:^220", Run("chat 0 !ping car"));
             Assert.Contains("-> Carol: Server: ^2Bob ^7has the highest ping: ^2120", Run("chat 0 !maxping"));
             Assert.Contains("-> Bob: Server: ^2Carol ^7has the lowest ping: ^220", Run("chat 0 !minping"));
+
+            Reset();
+            Run("connect 0110000100000001 0 Alice");
+            Assert.Contains("-> Alice: Server: ^2Alice ^7has the highest ping: ^20", Run("chat 0 !maxping"));
         }
 
         [Fact]
@@ -144,6 +148,7 @@ namespace Tests
             Assert.Contains("Tim ^7has been tempbanned for ^360 ^7minutes. Reason:  camping", tmpban);
             Assert.Contains("Tim was dropped: camping", tmpban);
             Assert.Contains("Tim was refused", Run("connect 0110000100000308 40 Tim"));
+            Assert.Equal(2, Count(Run("chat 0 !kick 3", "chat 0 !tmpban 3"), "-> Alice: Server: Please enter a playername"));
         }
 
         [Fact]
@@ -154,6 +159,8 @@ namespace Tests
             Assert.Contains("-> Alice: Server: Zed is immune to that command.", Run("chat 0 !kick zed"));
             Assert.Contains("Zed is immune to that command.", Run("chat 0 !warn zed"));
             Assert.Contains("^2Zed's ^7ping:^280", Run("chat 0 !ping zed"));
+            // A number before the name, or Zed's slot, reaches Zed all the same.
+            Assert.Equal(3, Count(Run("chat 0 !kick 3 zed", "chat 0 !tmpban 3 zed", "chat 0 !kickc 2"), "Zed is immune to that command."));
             Assert.NotNull(Recorder.GetClient(2));
         }
 
@@ -198,6 +205,11 @@ namespace Tests
             Assert.Contains("Word(s) Added!", Run("chat 0 !addword noob scrub"));
             Assert.EndsWith("noob\nscrub\n", File.ReadAllText("plugins\\serveradmin\\badwords"));
             Assert.Contains("Warning number:^1 2", Run("chat 1 what a scrub"));
+
+            // With no badwords file, an added word starts a new one.
+            File.Delete("plugins\\serveradmin\\badwords");
+            Assert.Contains("Word(s) Added!", Run("chat 0 !rel", "chat 0 !addword noob"));
+            Assert.Equal("noob\n", File.ReadAllText("plugins\\serveradmin\\badwords"));
         }
 
         [Fact]

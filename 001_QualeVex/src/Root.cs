@@ -42,9 +42,9 @@ namespace QualeVex
                         {
                             ServerSay("^2Gametype Changed : ^3" + command[2] + " ^2Map : ^3" + command[1], true);
                             writer.WriteLine(command[1] + "," + command[2] + "," + "1");
-                            ServerCommand("sv_maprotation meltavel");
-                            ServerCommand("start_map_rotate Default");
                         }
+                        ServerCommand("sv_maprotation meltavel");
+                        ServerCommand("start_map_rotate Default");
 
                     }
                     else
@@ -70,9 +70,9 @@ namespace QualeVex
                         {
                             ServerSay("^2GameType Changed to : ^3" + command[1], true);
                             writer.WriteLine(map + "," + command[1] + "," + "1");
-                            ServerCommand("sv_maprotation meltavel");
-                            ServerCommand("start_map_rotate Default");
                         }
+                        ServerCommand("sv_maprotation meltavel");
+                        ServerCommand("start_map_rotate Default");
                     }
                     else
                         TellClient(issuer.ClientNum, "^1could'nt find the dsr", true);

@@ -178,12 +178,12 @@ namespace ServerAdmin
 
                 
                 //for some commands an immuned target is an error, no need to do full command to realize this
-                if (args.Length > 1 && args[1] != null && immunityCheck(args[1]))
+                ServerClient immune = args.Length > 1 && args[1] != null ? findTarget(args) : null;
+                if (immunityCheck(immune))
                 {
-                    // This is reached only when immunityCheck found exactly one matching player,
-                    // so target is not null here.
-                    ServerClient target = findClient(args[1]);
-                    TellClient(issuer.ClientNum, target.Name + " is immune to that command.", true);
+                    // immunityCheck is true only for a player that findTarget found, so immune is
+                    // not null here.
+                    TellClient(issuer.ClientNum, immune.Name + " is immune to that command.", true);
                     return false;
                 }
                 
@@ -318,7 +318,8 @@ namespace ServerAdmin
             int tmp = 0;
             string[] args = command.Split(divideCharacter);
 
-            if (args.Length <= 1)
+            // A leading number needs a name after it.
+            if (args.Length <= 1 || (args.Length == 2 && int.TryParse(args[1], out tmp)))
             {
                 this.TellClient(issuer.ClientNum, "Please enter a playername", true);
                 return;
@@ -620,7 +621,8 @@ namespace ServerAdmin
             int tmp = 0;
             string[] args = command.Split(divideCharacter);
 
-            if (args.Length <= 1)
+            // A leading number needs a name after it.
+            if (args.Length <= 1 || (args.Length == 2 && int.TryParse(args[1], out tmp)))
             {
                 this.TellClient(issuer.ClientNum, "Please enter a playername", true);
                 return;
@@ -697,9 +699,9 @@ namespace ServerAdmin
         private void maxPing()
         {
             List<ServerClient> clients = GetClients();
-            // Starting at 0 with a strict ">" means a player with ping 0 is never picked, and ties
-            // keep the first player.
-            int pingTmpHigh = 0;
+            // Starting below 0 lets a player with ping 0 be picked. A strict ">" keeps the first
+            // player on a tie.
+            int pingTmpHigh = -1;
             ServerClient player = null;
             foreach (ServerClient client in clients)
             {
@@ -744,12 +746,22 @@ namespace ServerAdmin
 
         }
 
-        //checks if the player is immune to commands
-        private bool immunityCheck(string name)
+        //finds the player a command acts on: !kickc and !banc take a slot, and !kick and !tmpban
+        //take the name after a leading number
+        private ServerClient findTarget(string[] args)
         {
-            // The player is found by a unique name match, but immunity is decided by XUID, so
-            // renaming does not escape it.
-            ServerClient client = findClient(name);
+            int number;
+            if (int.TryParse(args[1], out number) && (args[0].Equals("!kickc") || args[0].Equals("!banc")))
+                return GetClient(number);
+            if (int.TryParse(args[1], out number) && args.Length > 2 && (args[0].Equals("!kick") || args[0].Equals("!tmpban")))
+                return findClient(args[2]);
+            return findClient(args[1]);
+        }
+
+        //checks if the player is immune to commands
+        private bool immunityCheck(ServerClient client)
+        {
+            // Immunity is decided by XUID, so renaming does not escape it.
             if (client != null && untouchables.isPlayerImmune(client))
             {
                 return true;

@@ -10,7 +10,7 @@ namespace ServerAdmin
     /// </summary>
     class Langfilter : Addon.CPlugin
     {
-        List<String> wordList;
+        List<String> wordList = new List<String>();
         private Boolean useLangFilter = false;
 
         public Langfilter()
@@ -28,12 +28,13 @@ namespace ServerAdmin
         {
             try
             {
-                StreamWriter sw = new StreamWriter("plugins\\serveradmin\\badwords");
-                foreach (String item in wordList)
+                using (StreamWriter sw = new StreamWriter("plugins\\serveradmin\\badwords"))
                 {
-                    sw.WriteLine(item.Trim().ToLower());
+                    foreach (String item in wordList)
+                    {
+                        sw.WriteLine(item.Trim().ToLower());
+                    }
                 }
-                sw.Close();
             }
             catch (Exception e)
             {

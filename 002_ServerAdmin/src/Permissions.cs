@@ -111,14 +111,15 @@ namespace ServerAdmin
         {
             try
             {
-                StreamWriter sw = new StreamWriter("plugins\\serveradmin\\admins");
-                string entry;
-                foreach (KeyValuePair<string, String> item in Admins)
+                using (StreamWriter sw = new StreamWriter("plugins\\serveradmin\\admins"))
                 {
-                    entry = item.Key.ToString() + " " + item.Value;
-                    sw.WriteLine(entry);
+                    string entry;
+                    foreach (KeyValuePair<string, String> item in Admins)
+                    {
+                        entry = item.Key.ToString() + " " + item.Value;
+                        sw.WriteLine(entry);
+                    }
                 }
-                sw.Close();
             }
             catch (Exception e)
             {

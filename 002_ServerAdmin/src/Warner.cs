@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.CompilerServices;
 
 
 namespace ServerAdmin
@@ -41,6 +42,7 @@ namespace ServerAdmin
             readFile();
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public void addClient(Addon.ServerClient client)
         {
             if (!playerWarnings.ContainsKey(client.XUID))
@@ -53,6 +55,7 @@ namespace ServerAdmin
         /// Returns true only when this warning reaches kickWarnings. This method itself only
         /// announces the kick.
         /// </summary>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public bool warnPlayer(Addon.ServerClient target, string reason)
         {
             int tmpWarnings = 0;
@@ -110,6 +113,7 @@ namespace ServerAdmin
         /// Lowers the count by one, never below 0, and leaves the expiry time unchanged. Returns
         /// false for an unknown player or a count of 0.
         /// </summary>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public bool unWarnPlayer (Addon.ServerClient target, string reason)
         {
             int tmpWarnings = 0;
@@ -126,6 +130,7 @@ namespace ServerAdmin
             }
             return false; //remove unsuccessfull
         }
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public int getWarnings(Addon.ServerClient client)
         {
             int warnings = 0;
@@ -184,10 +189,11 @@ namespace ServerAdmin
             } else
                 return temp; //not abbreviated, return current value.
         }
+        [MethodImpl(MethodImplOptions.Synchronized)]
         private void checkWarningReset(Object source, System.Timers.ElapsedEventArgs e)
         {
-            // Runs on a timer thread. Iterating a copy allows removing from warningTime inside the
-            // loop.
+            // Runs on a timer thread, one at a time with the methods that read or change the
+            // counts. Iterating a copy allows removing from warningTime inside the loop.
             foreach (KeyValuePair<string, DateTime> kvp in new List<KeyValuePair<string, DateTime>>(warningTime))
             {
                 if (DateTime.Compare(DateTime.Now, kvp.Value) >= 0)
