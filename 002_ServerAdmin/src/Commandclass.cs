@@ -751,11 +751,11 @@ namespace ServerAdmin
         private ServerClient findTarget(string[] args)
         {
             int number;
-            if (int.TryParse(args[1], out number) && (args[0].Equals("!kickc") || args[0].Equals("!banc")))
+            if (!int.TryParse(args[1], out number))
+                return findClient(args[1]);
+            if (args[0].Equals("!kickc") || args[0].Equals("!banc"))
                 return GetClient(number);
-            if (int.TryParse(args[1], out number) && args.Length > 2 && (args[0].Equals("!kick") || args[0].Equals("!tmpban")))
-                return findClient(args[2]);
-            return findClient(args[1]);
+            return findClient(args.Length > 2 && (args[0].Equals("!kick") || args[0].Equals("!tmpban")) ? args[2] : args[1]);
         }
 
         //checks if the player is immune to commands
