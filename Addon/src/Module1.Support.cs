@@ -81,7 +81,7 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static void InitializeModuleCore(CrtImplementationDetails.LanguageSupport* language)
 	{
-		OnInitializeAppDomainFailed(language);
+		RunDefaultDomainPhase(language);
 		if (IsNativeRunRequired())
 		{
 			SetGCHandleTarget((GCRootString*)language, "The C++ module failed to load during native initialization.\n");
@@ -95,7 +95,7 @@ internal partial class Module1
 		_initatexit_m();
 		_initatexit_app_domain();
 		registrationProgress = CrtImplementationDetails.Progress.State.Succeeded;
-		OnUnloadRegistrationFailed(language);
+		RunUnloadRegistrationPhase(language);
 		exitHandlerArmed = 1;
 		isInitialized = true;
 		startupCompleted = true;
@@ -260,7 +260,7 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static sbyte* GetSecureIteratorPointer(std.SecureVectorIterator* iterator)
 	{
-		if (*(int*)iterator != -4 && !SecureIteratorDereferenceable((std._Iterator_base_secure*)iterator))
+		if (*(int*)iterator != -4 && !SecureIteratorHasContainer((std._Iterator_base_secure*)iterator))
 		{
 			_invalid_parameter_noinfo();
 		}
@@ -290,7 +290,7 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static Server.Destroy.SectionInformation_t* CopySectionElements(Server.Destroy.SectionInformation_t* first, Server.Destroy.SectionInformation_t* last, Server.Destroy.SectionInformation_t* destination, std.NativeSlot* allocator)
 	{
-		while ((nint)first != (nint)last)
+		while (first != last)
 		{
 			ConstructSectionElement(allocator, destination, first);
 			first = (Server.Destroy.SectionInformation_t*)((byte*)first + 8);

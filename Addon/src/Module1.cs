@@ -483,22 +483,22 @@ internal partial class Module1
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	[DllImport("iw5mp_server", EntryPoint = "Cbuf_AddText")]
-	public unsafe static extern void ProcessText(sbyte* p0);
+	public unsafe static extern void Cbuf_AddText(sbyte* p0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	[DllImport("iw5mp_server", EntryPoint = "Dvar_FindVar")]
-	public unsafe static extern sbyte* ConvertText(sbyte* p0);
+	public unsafe static extern sbyte* Dvar_FindVar(sbyte* p0);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	[DllImport("iw5mp_server", EntryPoint = "GetMaxClients")]
-	public static extern int GetFirstNativeValue();
+	public static extern int GetMaxClients();
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	[DllImport("iw5mp_server", EntryPoint = "GetServer")]
-	public static extern int GetSecondNativeValue();
+	public static extern int GetServer();
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
@@ -707,7 +707,7 @@ internal partial class Module1
 	/// The message goes into the handle before the step runs. If the step throws,
 	/// StartNativeModule's catch reports the text of the last phase entered.
 	/// </summary>
-	internal unsafe static void OnInitializeAppDomainFailed(CrtImplementationDetails.LanguageSupport* language)
+	internal unsafe static void RunDefaultDomainPhase(CrtImplementationDetails.LanguageSupport* language)
 	{
 		SetGCHandleTarget((GCRootString*)language, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
 		InitializeDefaultDomain();
@@ -718,7 +718,7 @@ internal partial class Module1
 	/// the unload events.
 	/// </summary>
 	[DebuggerStepThrough]
-	internal unsafe static void OnUnloadRegistrationFailed(CrtImplementationDetails.LanguageSupport* language)
+	internal unsafe static void RunUnloadRegistrationPhase(CrtImplementationDetails.LanguageSupport* language)
 	{
 		SetGCHandleTarget((GCRootString*)language, "The C++ module failed to load during registration for the unload events.\n");
 		RegisterModuleUninitializer(OnAppDomainUnload);
@@ -762,9 +762,9 @@ internal partial class Module1
 		{
 			// The reference is dropped before the exit callbacks run. FinalizeModule runs only for
 			// the caller that took the count to zero.
-			bool flag = Interlocked.Decrement(ref moduleRefCount) == 0;
+			bool lastReference = Interlocked.Decrement(ref moduleRefCount) == 0;
 			_app_exit_callback();
-			if (flag)
+			if (lastReference)
 			{
 				FinalizeModule();
 			}
@@ -807,14 +807,14 @@ internal partial class Module1
 	{
 		// Set only once the reference has been taken. It tells the catch whether there is anything
 		// to release.
-		bool flag = false;
+		bool referenceTaken = false;
 		RuntimeHelpers.PrepareConstrainedRegions();
 		try
 		{
 			// Default message if no later phase replaces it.
 			SetGCHandleTarget((GCRootString*)language, "The C++ module failed to load.\n");
 			// Doing the increment inside the finally of an empty try keeps the increment and the
-			// flag from being split by an asynchronous abort.
+			// referenceTaken flag from being split by an asynchronous abort.
 			RuntimeHelpers.PrepareConstrainedRegions();
 			try
 			{
@@ -822,7 +822,7 @@ internal partial class Module1
 			finally
 			{
 				Interlocked.Increment(ref moduleRefCount);
-				flag = true;
+				referenceTaken = true;
 			}
 			InitializeModuleCore(language);
 		}
@@ -830,7 +830,7 @@ internal partial class Module1
 		{
 			// Without this check a failure before the increment would decrement a count this call
 			// never raised.
-			if (flag)
+			if (referenceTaken)
 			{
 				ReleaseOnFailure(language, ex);
 			}
@@ -1249,7 +1249,7 @@ internal partial class Module1
 	/// Compares the first four bytes of each iterator, the container field.
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool SecureIteratorsEqual(std._Iterator_base_secure* iterator, std._Iterator_base_secure* other)
+	internal unsafe static bool SecureIteratorsShareContainer(std._Iterator_base_secure* iterator, std._Iterator_base_secure* other)
 	{
 		return *(int*)iterator == *(int*)other;
 	}
@@ -1258,7 +1258,7 @@ internal partial class Module1
 	/// A zero first field means the iterator is attached to no container.
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool SecureIteratorDereferenceable(std._Iterator_base_secure* iterator)
+	internal unsafe static bool SecureIteratorHasContainer(std._Iterator_base_secure* iterator)
 	{
 		return *(int*)iterator != 0;
 	}
@@ -1393,7 +1393,7 @@ internal partial class Module1
 	{
 		if (*(int*)left != -4)
 		{
-			if (!SecureIteratorDereferenceable((std._Iterator_base_secure*)left) || !SecureIteratorsEqual((std._Iterator_base_secure*)left, (std._Iterator_base_secure*)right))
+			if (!SecureIteratorHasContainer((std._Iterator_base_secure*)left) || !SecureIteratorsShareContainer((std._Iterator_base_secure*)left, (std._Iterator_base_secure*)right))
 			{
 				_invalid_parameter_noinfo();
 			}
@@ -1445,7 +1445,7 @@ internal partial class Module1
 	/// The 1024 passed here must match the buffer type's size. strcpy_s fails when source,
 	/// terminator included, does not fit.
 	/// </summary>
-	internal unsafe static int CopyToPathBuffer(FixedBuffers.TextBuffer1024* destination, sbyte* source)
+	internal unsafe static int CopyToLargeBuffer(FixedBuffers.TextBuffer1024* destination, sbyte* source)
 	{
 		return strcpy_s((sbyte*)destination, 1024u, source);
 	}
@@ -1470,7 +1470,7 @@ internal partial class Module1
 	{
 		if (*(int*)left != -4)
 		{
-			if (!SecureIteratorDereferenceable((std._Iterator_base_secure*)left) || !SecureIteratorsEqual((std._Iterator_base_secure*)left, (std._Iterator_base_secure*)right))
+			if (!SecureIteratorHasContainer((std._Iterator_base_secure*)left) || !SecureIteratorsShareContainer((std._Iterator_base_secure*)left, (std._Iterator_base_secure*)right))
 			{
 				_invalid_parameter_noinfo();
 			}
@@ -1534,13 +1534,13 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool IteratorAuxEquals(std._Iterator_base_aux* iterator, std._Iterator_base_aux* other)
+	internal unsafe static bool IteratorAuxShareContainer(std._Iterator_base_aux* iterator, std._Iterator_base_aux* other)
 	{
 		return *(int*)iterator == *(int*)other;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool IteratorAuxValid(std._Iterator_base_aux* iterator)
+	internal unsafe static bool IteratorAuxHasContainer(std._Iterator_base_aux* iterator)
 	{
 		return *(int*)iterator != 0;
 	}
@@ -1581,7 +1581,7 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool EightByteIteratorLess(std.EightByteIterator* left, std.EightByteIterator* right)
 	{
-		if (!IteratorAuxValid((std._Iterator_base_aux*)left) || !IteratorAuxEquals((std._Iterator_base_aux*)left, (std._Iterator_base_aux*)right))
+		if (!IteratorAuxHasContainer((std._Iterator_base_aux*)left) || !IteratorAuxShareContainer((std._Iterator_base_aux*)left, (std._Iterator_base_aux*)right))
 		{
 			_invalid_parameter_noinfo();
 		}
@@ -1592,7 +1592,7 @@ internal partial class Module1
 	/// This measures from first to the end of storage at offset 20, so it returns capacity. The
 	/// element count comes from GetEightByteVectorCount. A null first gives 0.
 	/// </summary>
-	internal unsafe static uint GetEightByteVectorSize(std.EightByteVector* vector)
+	internal unsafe static uint GetEightByteVectorCapacity(std.EightByteVector* vector)
 	{
 		int result;
 		if (*(int*)((byte*)vector + 12) == 0)
@@ -1708,7 +1708,7 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static std.EightByteIterator* IncrementEightByteIterator(std.EightByteIterator* iterator)
 	{
-		if (!IteratorAuxValid((std._Iterator_base_aux*)iterator))
+		if (!IteratorAuxHasContainer((std._Iterator_base_aux*)iterator))
 		{
 			_invalid_parameter_noinfo();
 		}
@@ -1726,12 +1726,12 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// ConstructSectionRange walks the range and calls DestroySectionElement on each eight-byte
+	/// DestroySectionElements walks the range and calls DestroySectionElement on each eight-byte
 	/// element.
 	/// </summary>
 	internal unsafe static void DestroySectionRange(std.EightByteVector* vector, Server.Destroy.SectionInformation_t* first, Server.Destroy.SectionInformation_t* last)
 	{
-		ConstructSectionRange(first, last, (std.NativeSlot*)((byte*)vector + 8), GetSectionIteratorTag(&first, &last));
+		DestroySectionElements(first, last, (std.NativeSlot*)((byte*)vector + 8), GetSectionIteratorTag(&first, &last));
 	}
 
 	internal unsafe static void DeallocateSectionBuffer(std.NativeSlot* allocator, Server.Destroy.SectionInformation_t* pointer, uint count)
@@ -1765,7 +1765,7 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static Server.Destroy.SectionInformation_t* DereferenceSectionIterator(std.EightByteIterator* iterator)
 	{
-		if (!IteratorAuxValid((std._Iterator_base_aux*)iterator))
+		if (!IteratorAuxHasContainer((std._Iterator_base_aux*)iterator))
 		{
 			_invalid_parameter_noinfo();
 		}
@@ -1782,7 +1782,7 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static int SectionIteratorDistance(std.EightByteIterator* left, std.EightByteIterator* right)
 	{
-		if (!IteratorAuxValid((std._Iterator_base_aux*)left) || !IteratorAuxEquals((std._Iterator_base_aux*)left, (std._Iterator_base_aux*)right))
+		if (!IteratorAuxHasContainer((std._Iterator_base_aux*)left) || !IteratorAuxShareContainer((std._Iterator_base_aux*)left, (std._Iterator_base_aux*)right))
 		{
 			_invalid_parameter_noinfo();
 		}
@@ -1810,7 +1810,7 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static std.EightByteIterator* OffsetSectionIteratorCore(std.EightByteIterator* iterator, int offset)
 	{
-		if (!IteratorAuxValid((std._Iterator_base_aux*)iterator))
+		if (!IteratorAuxHasContainer((std._Iterator_base_aux*)iterator))
 		{
 			_invalid_parameter_noinfo();
 		}
@@ -1840,9 +1840,9 @@ internal partial class Module1
 	/// <summary>
 	/// first must reach last exactly in eight-byte steps, or the loop runs past the range.
 	/// </summary>
-	internal unsafe static void ConstructSectionRange(Server.Destroy.SectionInformation_t* first, Server.Destroy.SectionInformation_t* last, std.NativeSlot* allocator, std._Nonscalar_ptr_iterator_tag tag)
+	internal unsafe static void DestroySectionElements(Server.Destroy.SectionInformation_t* first, Server.Destroy.SectionInformation_t* last, std.NativeSlot* allocator, std._Nonscalar_ptr_iterator_tag tag)
 	{
-		while ((nint)first != (nint)last)
+		while (first != last)
 		{
 			DestroySectionElement(allocator, first);
 			first = (Server.Destroy.SectionInformation_t*)((byte*)first + 8);
@@ -1953,7 +1953,7 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool FourByteIteratorLess(std.FourByteIterator* left, std.FourByteIterator* right)
 	{
-		if (!IteratorAuxValid((std._Iterator_base_aux*)left) || !IteratorAuxEquals((std._Iterator_base_aux*)left, (std._Iterator_base_aux*)right))
+		if (!IteratorAuxHasContainer((std._Iterator_base_aux*)left) || !IteratorAuxShareContainer((std._Iterator_base_aux*)left, (std._Iterator_base_aux*)right))
 		{
 			_invalid_parameter_noinfo();
 		}
@@ -1961,9 +1961,9 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Like GetEightByteVectorSize, this returns capacity (to offset 20), and 0 when first is null.
+	/// Like GetEightByteVectorCapacity, this returns capacity (to offset 20), and 0 when first is null.
 	/// </summary>
-	internal unsafe static uint GetFourByteVectorSize(std.ByteVector* vector)
+	internal unsafe static uint GetFourByteVectorCapacity(std.ByteVector* vector)
 	{
 		int result;
 		if (*(int*)((byte*)vector + 12) == 0)
@@ -2004,7 +2004,7 @@ internal partial class Module1
 
 	internal unsafe static sbyte** DereferenceFourByteNode(std.FourByteIterator* iterator)
 	{
-		if (!IteratorAuxValid((std._Iterator_base_aux*)iterator))
+		if (!IteratorAuxHasContainer((std._Iterator_base_aux*)iterator))
 		{
 			_invalid_parameter_noinfo();
 		}
@@ -2035,7 +2035,7 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static std.FourByteIterator* IncrementFourByteNode(std.FourByteIterator* iterator)
 	{
-		if (!IteratorAuxValid((std._Iterator_base_aux*)iterator))
+		if (!IteratorAuxHasContainer((std._Iterator_base_aux*)iterator))
 		{
 			_invalid_parameter_noinfo();
 		}
@@ -2052,7 +2052,7 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static int FourByteDistance(std.FourByteIterator* left, std.FourByteIterator* right)
 	{
-		if (!IteratorAuxValid((std._Iterator_base_aux*)left) || !IteratorAuxEquals((std._Iterator_base_aux*)left, (std._Iterator_base_aux*)right))
+		if (!IteratorAuxHasContainer((std._Iterator_base_aux*)left) || !IteratorAuxShareContainer((std._Iterator_base_aux*)left, (std._Iterator_base_aux*)right))
 		{
 			_invalid_parameter_noinfo();
 		}
@@ -2070,7 +2070,7 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static std.FourByteIterator* OffsetFourByteNode(std.FourByteIterator* iterator, int offset)
 	{
-		if (!IteratorAuxValid((std._Iterator_base_aux*)iterator))
+		if (!IteratorAuxHasContainer((std._Iterator_base_aux*)iterator))
 		{
 			_invalid_parameter_noinfo();
 		}
@@ -2100,21 +2100,21 @@ internal partial class Module1
 	/// <summary>
 	/// Writes *value into every slot from first to last. first must reach last in four-byte steps.
 	/// </summary>
-	internal unsafe static void CopyPointerRange(sbyte** first, sbyte** last, sbyte** value)
+	internal unsafe static void FillPointersBetween(sbyte** first, sbyte** last, sbyte** value)
 	{
-		while ((nint)first != (nint)last)
+		while (first != last)
 		{
 			*(int*)first = (int)*value;
 			first = (sbyte**)((byte*)first + 4);
 		}
 	}
 
-	internal unsafe static std.random_access_iterator_tag* GetRandomAccessTagSelfAlt(std.random_access_iterator_tag* tag, sbyte*** first, sbyte*** last)
+	internal unsafe static std.random_access_iterator_tag* GetRandomAccessTagSelf(std.random_access_iterator_tag* tag, sbyte*** first, sbyte*** last)
 	{
 		return tag;
 	}
 
-	internal unsafe static std._Undefined_move_tag GetUndefinedMoveTagAlt(sbyte*** iterator)
+	internal unsafe static std._Undefined_move_tag GetUndefinedMoveTag(sbyte*** iterator)
 	{
 		return default(std._Undefined_move_tag);
 	}
@@ -2186,7 +2186,7 @@ internal partial class Module1
 	/// <summary>
 	/// 260 is the whole buffer, terminator included.
 	/// </summary>
-	internal unsafe static int CopyToPathBufferLarge(FixedBuffers.TextBuffer260* destination, sbyte* source)
+	internal unsafe static int CopyToPathBuffer(FixedBuffers.TextBuffer260* destination, sbyte* source)
 	{
 		return strcpy_s((sbyte*)destination, 260u, source);
 	}

@@ -15,12 +15,12 @@ namespace Runtime
 
         public static unsafe SByte* Dvar_FindVar(SByte* Name)
         {
-            return Module1.ConvertText(Name);
+            return Module1.Dvar_FindVar(Name);
         }
 
         public static unsafe void Cbuf_AddText(SByte* Text)
         {
-            Module1.ProcessText(Text);
+            Module1.Cbuf_AddText(Text);
         }
 
         public static unsafe void SendClientText(ConnectionInfo_t* Client, Int32 Type, SByte* Text)
@@ -30,12 +30,12 @@ namespace Runtime
 
         public static Int32 GetMaxClients()
         {
-            return Module1.GetFirstNativeValue();
+            return Module1.GetMaxClients();
         }
 
         public static Int32 GetServer()
         {
-            return Module1.GetSecondNativeValue();
+            return Module1.GetServer();
         }
 
         public static unsafe ConnectionInfo_t* GetCIClientByNum(Int32 ClientNum)
