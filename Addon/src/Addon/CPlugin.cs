@@ -67,10 +67,8 @@ namespace Addon
 
         public unsafe String GetDvar(String Dvar)
         {
-            SByte* dvar = null;
             IntPtr dvar_ptr = Marshal.StringToHGlobalAnsi(Dvar);
-
-            dvar = Wrappers.Dvar_FindVar((SByte*)dvar_ptr.ToPointer());
+            SByte* dvar = Wrappers.Dvar_FindVar((SByte*)dvar_ptr.ToPointer());
             // The ANSI copy is only needed for the lookup and is freed before the result is read.
             Marshal.FreeHGlobal(dvar_ptr);
 
@@ -83,11 +81,8 @@ namespace Addon
 
         public void SetDvar(String Dvar, String Value)
         {
-            String Command = null;
-
             // Sent as one server command: SetDvar("g_gametype", "dm") sends "g_gametype dm".
-            Command = String.Concat(Dvar + " ", Value);
-            ServerCommand(Command);
+            ServerCommand(Dvar + " " + Value);
         }
 
         public unsafe ServerClient GetClient(Int32 ClientNum)
@@ -98,41 +93,37 @@ namespace Addon
                 return null;
 
             ConnectionInfo_t* CIClient = Wrappers.GetCIClientByNum(ClientNum);
-            if (CIClient == (ConnectionInfo_t*)null || !Wrappers.IsClientValid(CIClient))
+            if (CIClient == null || !Wrappers.IsClientValid(CIClient))
                 return null;
 
-            ServerClient temp_client = new ServerClient();
-            temp_client.SetInformation(CIClient, ClientNum);
+            ServerClient client = new ServerClient();
+            client.SetInformation(CIClient, ClientNum);
 
-            return temp_client;
+            return client;
         }
 
         public unsafe List<ServerClient> GetClients()
         {
-            ConnectionInfo_t* CIClient = null;
-            List<ServerClient> temp_list = null;
-            ServerClient temp_client = null;
-
             // Null here, not an empty list, when GetServer() is 0; otherwise the list holds only
             // valid slots, in slot order.
             if (Wrappers.GetServer() == 0)
                 return null;
 
-            temp_list = new List<ServerClient>();
+            List<ServerClient> clients = new List<ServerClient>();
 
             for (Int32 i = 0; i < Wrappers.GetMaxClients(); i++)
             {
-                CIClient = Wrappers.GetCIClientByNum(i);
+                ConnectionInfo_t* CIClient = Wrappers.GetCIClientByNum(i);
                 if (CIClient == null || !Wrappers.IsClientValid(CIClient))
                     continue;
 
-                temp_client = new ServerClient();
-                temp_client.SetInformation(CIClient, i);
+                ServerClient client = new ServerClient();
+                client.SetInformation(CIClient, i);
 
-                temp_list.Add(temp_client);
+                clients.Add(client);
             }
 
-            return temp_list;
+            return clients;
         }
     };
 }

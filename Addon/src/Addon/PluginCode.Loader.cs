@@ -43,16 +43,11 @@ namespace Addon
         /// </summary>
         public static unsafe Int32 TriggerSay(SByte* Message, SByte* Name)
         {
-            CPlugin script = null;
-            IEnumerator<CPlugin> enumerator = null;
             String str_message = new String(Message);
             ServerClient Player = FindPlayer(new String(Name));
 
-            enumerator = _plugins.GetEnumerator();
-            while (enumerator.MoveNext())
+            foreach (CPlugin script in _plugins)
             {
-                script = enumerator.Current;
-
                 try
                 {
                     ChatType Result = script.OnSay(str_message, Player);

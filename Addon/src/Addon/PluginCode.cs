@@ -36,52 +36,32 @@ namespace Addon
         /// </summary>
         public static Assembly ResolveAssembly(object sender, ResolveEventArgs args)
         {
-            Assembly result;
-            Assembly[] asemblies = null;
-            String[] files = null;
-
             if (args.Name.Contains("addon"))
-            {
-                result = Assembly.GetExecutingAssembly();
-            }
-            else
-            {
-                asemblies = AppDomain.CurrentDomain.GetAssemblies();
-                foreach (Assembly asm in asemblies)
-                {
-                    if (asm.FullName == args.Name)
-                    {
-                        result = asm;
-                        return result;
-                    }
-                }
+                return Assembly.GetExecutingAssembly();
 
-                // The path is relative to the process current directory, and files are not
-                // filtered by extension, so every file is tried.
-                files = Directory.GetFiles("plugins");
-                foreach (String filename in files)
-                {
-                    try
-                    {
-                        FileInfo info = new FileInfo(filename);
-                        String fullpath = info.FullName;
-                        AssemblyName name = AssemblyName.GetAssemblyName(fullpath);
-                        if (name.FullName == args.Name)
-                        {
-                            result = Assembly.LoadFile(fullpath);
-                            return result;
-                        }
-                    }
-                    catch (Exception)
-                    {
-                        // Not a loadable assembly, skip this entry..
-                    }
-                }
-
-                result = null;
+            foreach (Assembly asm in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                if (asm.FullName == args.Name)
+                    return asm;
             }
 
-            return result;
+            // The path is relative to the process current directory, and files are not
+            // filtered by extension, so every file is tried.
+            foreach (String filename in Directory.GetFiles("plugins"))
+            {
+                try
+                {
+                    String fullpath = new FileInfo(filename).FullName;
+                    if (AssemblyName.GetAssemblyName(fullpath).FullName == args.Name)
+                        return Assembly.LoadFile(fullpath);
+                }
+                catch (Exception)
+                {
+                    // Not a loadable assembly, skip this entry..
+                }
+            }
+
+            return null;
         }
 
         public static void LoadPlugin(CPlugin script)
@@ -96,20 +76,13 @@ namespace Addon
         /// </summary>
         public static unsafe void TriggerConnect(ConnectionInfo_t* Client, Int32 ClientNum)
         {
-            ServerClient Player = null;
-            CPlugin script = null;
-            IEnumerator<CPlugin> enumerator = null;
-
-            Player = new ServerClient();
+            ServerClient Player = new ServerClient();
             Player.SetInformation(Client, ClientNum);
 
             // Plugins run in the order they were added. Adding a plugin from inside a callback
             // changes the list and makes MoveNext throw.
-            enumerator = _plugins.GetEnumerator();
-            while (enumerator.MoveNext())
+            foreach (CPlugin script in _plugins)
             {
-                script = enumerator.Current;
-
                 try
                 {
                     script.OnPlayerConnect(Player);
@@ -127,17 +100,11 @@ namespace Addon
         /// </summary>
         public static unsafe String TriggerBanCheck(SByte* XUID)
         {
-            String Result = null;
-            CPlugin script = null;
-            IEnumerator<CPlugin> enumerator = null;
             String str_xuid = new String(XUID);
 
-            enumerator = _plugins.GetEnumerator();
-            while (enumerator.MoveNext())
+            foreach (CPlugin script in _plugins)
             {
-                script = enumerator.Current;
-
-                Result = script.OnCheckBan(str_xuid);
+                String Result = script.OnCheckBan(str_xuid);
                 if (Result != null)
                     return Result;
             }
@@ -151,14 +118,8 @@ namespace Addon
         /// </summary>
         public static void TriggerServerFrame()
         {
-            CPlugin script = null;
-            IEnumerator<CPlugin> enumerator = null;
-
-            enumerator = _plugins.GetEnumerator();
-            while (enumerator.MoveNext())
+            foreach (CPlugin script in _plugins)
             {
-                script = enumerator.Current;
-
                 try
                 {
                     script.OnServerFrame();
@@ -172,14 +133,8 @@ namespace Addon
 
         public static void TriggerServerLoad()
         {
-            CPlugin script = null;
-            IEnumerator<CPlugin> enumerator = null;
-
-            enumerator = _plugins.GetEnumerator();
-            while (enumerator.MoveNext())
+            foreach (CPlugin script in _plugins)
             {
-                script = enumerator.Current;
-
                 try
                 {
                     script.OnServerLoad();
@@ -193,14 +148,8 @@ namespace Addon
 
         public static void TriggerMapChange()
         {
-            CPlugin script = null;
-            IEnumerator<CPlugin> enumerator = null;
-
-            enumerator = _plugins.GetEnumerator();
-            while (enumerator.MoveNext())
+            foreach (CPlugin script in _plugins)
             {
-                script = enumerator.Current;
-
                 try
                 {
                     script.OnMapChange();
@@ -214,14 +163,8 @@ namespace Addon
 
         public static void TriggerFastRestart()
         {
-            CPlugin script = null;
-            IEnumerator<CPlugin> enumerator = null;
-
-            enumerator = _plugins.GetEnumerator();
-            while (enumerator.MoveNext())
+            foreach (CPlugin script in _plugins)
             {
-                script = enumerator.Current;
-
                 try
                 {
                     script.OnFastRestart();
