@@ -16,10 +16,10 @@ namespace QualeVex
         }
         public bool execCommand(string Message , ServerClient issuer)
         {
-            char[] sm = { ' ' };
-            string[] x = Message.Split(sm);
+            char[] separator = { ' ' };
+            string[] words = Message.Split(separator);
 
-            if (x[0] == null)
+            if (words[0] == null)
                 return true;
 
            string[] command = Message.Split(' ');
@@ -34,8 +34,8 @@ namespace QualeVex
                         TellClient(issuer.ClientNum, "^2Enter a dsr name", true);
 
                     if (IsPlainFileName(command[1]) && IsPlainFileName(command[2]) &&
-                       ((System.IO.File.Exists("admin\\" + command[2] + ".dsr") && System.IO.File.Exists("zone\\english\\" + command[1] + ".ff"))
-                       || ((System.IO.File.Exists("admin\\" + command[2] + ".dsr") && System.IO.File.Exists("zone\\dlc\\" + command[1] + ".ff")))))
+                       ((File.Exists("admin\\" + command[2] + ".dsr") && File.Exists("zone\\english\\" + command[1] + ".ff"))
+                       || ((File.Exists("admin\\" + command[2] + ".dsr") && File.Exists("zone\\dlc\\" + command[1] + ".ff")))))
                     {
                         File.Delete("admin\\meltavel.dspl");
                         using (StreamWriter writer = new StreamWriter("admin\\meltavel.dspl", true))

@@ -163,16 +163,16 @@ namespace ServerAdmin
                 }
                 else if (args[0].Equals("!rcon"))
                 {
-                    string cmnd = "";
+                    string command = "";
                     // Everything after "!rcon" is rejoined with single spaces and sent as one
                     // server command.
                     for (int i = 1; i < args.Length; i++)
                     {
                         if (args[i] == null)
                             return false;
-                        cmnd = cmnd + args[i] + " ";
+                        command = command + args[i] + " ";
                     }
-                    this.ServerCommand(cmnd.Trim());
+                    this.ServerCommand(command.Trim());
                     return false;
                 }
 
@@ -315,17 +315,17 @@ namespace ServerAdmin
             // Usage: "!kick name [reason...]" or "!kick number name [reason...]". A leading number
             // moves the name to the second argument.
             char[] divideCharacter = new char[] { ' ' };
-            int tmp = 0;
+            int number = 0;
             string[] args = command.Split(divideCharacter);
 
             // A leading number needs a name after it.
-            if (args.Length <= 1 || (args.Length == 2 && int.TryParse(args[1], out tmp)))
+            if (args.Length <= 1 || (args.Length == 2 && int.TryParse(args[1], out number)))
             {
                 this.TellClient(issuer.ClientNum, "Please enter a playername", true);
                 return;
             }
             ServerClient target;
-            if (int.TryParse(args[1], out tmp))
+            if (int.TryParse(args[1], out number))
             {
                 target = this.findClient(args[2]);
             }
@@ -618,17 +618,17 @@ namespace ServerAdmin
         {
             // Same argument layout as !kick: "!tmpban [number] name [reason...]".
             char[] divideCharacter = new char[] { ' ' };
-            int tmp = 0;
+            int number = 0;
             string[] args = command.Split(divideCharacter);
 
             // A leading number needs a name after it.
-            if (args.Length <= 1 || (args.Length == 2 && int.TryParse(args[1], out tmp)))
+            if (args.Length <= 1 || (args.Length == 2 && int.TryParse(args[1], out number)))
             {
                 this.TellClient(issuer.ClientNum, "Please enter a playername", true);
                 return;
             }
             ServerClient target;
-            if (int.TryParse(args[1], out tmp))
+            if (int.TryParse(args[1], out number))
             {
                 target = this.findClient(args[2]);
             }
@@ -639,17 +639,17 @@ namespace ServerAdmin
 
             if (target != null)
             {
-                double tmpdvar;
+                double banMinutes;
                 try
                 {
                     // sv_kickbantime is read in seconds and shown in minutes, so "3600" gives 60.
                     // A missing or unparsable value falls back to 60, already in minutes. This
                     // value is only used in the announcement.
-                    tmpdvar = double.Parse(this.GetDvar("sv_kickbantime")) / 60;
+                    banMinutes = double.Parse(this.GetDvar("sv_kickbantime")) / 60;
                 }
                 catch
                 {
-                    tmpdvar = 60;
+                    banMinutes = 60;
                 }
                 string msg = "";
                 if (args.Length > 2)
@@ -664,7 +664,7 @@ namespace ServerAdmin
                 {
                     this.ServerCommand("tempbanclient " + target.ClientNum + " \"See You...\"");
                 }
-                ServerSay("^1" + target.Name + " ^7has been tempbanned for ^3" + tmpdvar + " ^7minutes. Reason: " + msg, true);
+                ServerSay("^1" + target.Name + " ^7has been tempbanned for ^3" + banMinutes + " ^7minutes. Reason: " + msg, true);
             }
             else
             {
@@ -682,14 +682,14 @@ namespace ServerAdmin
             List<ServerClient> clients = GetClients();
             // Starting at 10000 means only pings below that can be picked. A strict "<" keeps the
             // first player on a tie.
-            int pingTmpLow = 10000;
+            int lowestPing = 10000;
             ServerClient player = null;
             foreach (ServerClient client in clients)
             {
-                if (client.Ping < pingTmpLow && client.Name != "")
+                if (client.Ping < lowestPing && client.Name != "")
                 {
                     player = client;
-                    pingTmpLow = client.Ping;
+                    lowestPing = client.Ping;
                 }
             }
             this.ServerSay("^2" + player.Name + " ^7has the lowest ping: ^2" + player.Ping, true);
@@ -701,14 +701,14 @@ namespace ServerAdmin
             List<ServerClient> clients = GetClients();
             // Starting below 0 lets a player with ping 0 be picked. A strict ">" keeps the first
             // player on a tie.
-            int pingTmpHigh = -1;
+            int highestPing = -1;
             ServerClient player = null;
             foreach (ServerClient client in clients)
             {
-                if (client.Ping > pingTmpHigh && client.Name != "")
+                if (client.Ping > highestPing && client.Name != "")
                 {
                     player = client;
-                    pingTmpHigh = client.Ping;
+                    highestPing = client.Ping;
                 }
             }
             this.ServerSay("^2" + player.Name + " ^7has the highest ping: ^2" + player.Ping, true);

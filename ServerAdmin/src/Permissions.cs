@@ -32,8 +32,7 @@ namespace ServerAdmin
         /// Stays false when the admins file cannot be opened, because the setting is only read
         /// after the file opens.
         /// </summary>
-        public Boolean getPermEnabled
-            ()
+        public Boolean getPermEnabled()
         {
             return usePermissions;
         }
@@ -116,7 +115,7 @@ namespace ServerAdmin
                     string entry;
                     foreach (KeyValuePair<string, String> item in Admins)
                     {
-                        entry = item.Key.ToString() + " " + item.Value;
+                        entry = item.Key + " " + item.Value;
                         sw.WriteLine(entry);
                     }
                 }
@@ -130,7 +129,7 @@ namespace ServerAdmin
         public Boolean playerIsAdmin(Addon.ServerClient client)
         {
             // Both conditions must hold, so with permissions off nobody counts as an admin.
-            if (Admins.ContainsKey(client.XUID.ToString()) == true && usePermissions == true)
+            if (Admins.ContainsKey(client.XUID) == true && usePermissions == true)
                 return true;
             else
                 return false;
@@ -144,7 +143,7 @@ namespace ServerAdmin
             if(!usePermissions){
                 return true;
             }
-            String[] commandLine = message.Split(Convert.ToChar(" "));
+            String[] commandLine = message.Split(' ');
             foreach (String item in userCmdList)
             {
                 if (item.Equals(commandLine[0].ToLower()))

@@ -58,53 +58,53 @@ namespace ServerAdmin
         [MethodImpl(MethodImplOptions.Synchronized)]
         public bool warnPlayer(Addon.ServerClient target, string reason)
         {
-            int tmpWarnings = 0;
+            int warnings = 0;
             reason = reason.Trim();
             // The reason is trimmed before the abbreviation lookup. A reason not in the table is
             // used as typed.
             reason = reasonParser(reason);
-            if (playerWarnings.TryGetValue(target.XUID, out tmpWarnings)) //check to see if player is in dictionary
+            if (playerWarnings.TryGetValue(target.XUID, out warnings)) //check to see if player is in dictionary
             {
-                tmpWarnings = Convert.ToInt32(tmpWarnings) + 1;
+                warnings = warnings + 1;
                 // Example: with kickWarnings 3, the third warning kicks, and the count goes back
                 // to 0 with its expiry dropped.
-                if (tmpWarnings >= kickWarnings)
+                if (warnings >= kickWarnings)
                 {
-                    ServerSay("^2" + target.Name + " ^7has been ^1kicked for " + "^1" + reason + " ^7Warning number:^1 " + tmpWarnings, true);
+                    ServerSay("^2" + target.Name + " ^7has been ^1kicked for " + "^1" + reason + " ^7Warning number:^1 " + warnings, true);
                     playerWarnings.Remove(target.XUID);
                     warningTime.Remove(target.XUID);
                     playerWarnings.Add(target.XUID, 0);
                     return true;
                 }
-                else if (tmpWarnings < kickWarnings)
+                else if (warnings < kickWarnings)
                 {
                     playerWarnings.Remove(target.XUID);
-                    playerWarnings.Add(target.XUID, tmpWarnings);
+                    playerWarnings.Add(target.XUID, warnings);
                     if (warningTime.ContainsKey(target.XUID))
                     {
                         warningTime.Remove(target.XUID);
                     }
                     // Each warning moves the expiry of the whole count to now plus warningTTL.
-                    warningTime.Add(target.XUID, (DateTime.Now).AddHours(warningTTL));
-                    iPrintLnBold("You have been ^3Warned ^7for " + "^1" + reason + " ^7Warning number:^1 " + tmpWarnings, target);
-                    ServerSay("^2" + target.Name + " ^7has been ^3warned for " + "^1" + reason + " ^7Warning number:^1 " + tmpWarnings, true);
+                    warningTime.Add(target.XUID, DateTime.Now.AddHours(warningTTL));
+                    iPrintLnBold("You have been ^3Warned ^7for " + "^1" + reason + " ^7Warning number:^1 " + warnings, target);
+                    ServerSay("^2" + target.Name + " ^7has been ^3warned for " + "^1" + reason + " ^7Warning number:^1 " + warnings, true);
                 }
             }
             else //if player is not, add him/her to it.
             {
-                // First warning for an unknown player. The failed lookup left tmpWarnings at 0, so
+                // First warning for an unknown player. The failed lookup left warnings at 0, so
                 // the messages show 1.
-                if (!playerWarnings.TryGetValue(target.XUID, out tmpWarnings))
+                if (!playerWarnings.TryGetValue(target.XUID, out warnings))
                 {
-                    tmpWarnings = Convert.ToInt32(tmpWarnings) + 1;
+                    warnings = warnings + 1;
                     playerWarnings.Add(target.XUID, 1);
                     if (warningTime.ContainsKey(target.XUID))
                     {
                         warningTime.Remove(target.XUID);
                     }
-                    warningTime.Add(target.XUID, (DateTime.Now).AddHours(warningTTL));
-                    iPrintLnBold("You have been ^3Warned ^7for " + "^1" + reason + " ^7Warning number:^1 " + tmpWarnings, target);
-                    ServerSay("^2" + target.Name + " ^7has been ^3warned for " + "^1" + reason + " ^7Warning number:^1 " + tmpWarnings, true);
+                    warningTime.Add(target.XUID, DateTime.Now.AddHours(warningTTL));
+                    iPrintLnBold("You have been ^3Warned ^7for " + "^1" + reason + " ^7Warning number:^1 " + warnings, target);
+                    ServerSay("^2" + target.Name + " ^7has been ^3warned for " + "^1" + reason + " ^7Warning number:^1 " + warnings, true);
                 }
             }
             return false; //he's still here.
@@ -116,15 +116,15 @@ namespace ServerAdmin
         [MethodImpl(MethodImplOptions.Synchronized)]
         public bool unWarnPlayer (Addon.ServerClient target, string reason)
         {
-            int tmpWarnings = 0;
-            if (playerWarnings.TryGetValue(target.XUID, out tmpWarnings)) //check to see if player is in dictionary
+            int warnings = 0;
+            if (playerWarnings.TryGetValue(target.XUID, out warnings)) //check to see if player is in dictionary
             {
-                if (tmpWarnings > 0)
+                if (warnings > 0)
                 {
                     ServerSay("^2" + target.Name + " ^7has ^3had a warning removed", true);
-                    tmpWarnings = tmpWarnings - 1;
+                    warnings = warnings - 1;
                     playerWarnings.Remove(target.XUID);
-                    playerWarnings.Add(target.XUID, tmpWarnings);
+                    playerWarnings.Add(target.XUID, warnings);
                     return true; //remove successfull
                 }
             }
@@ -180,14 +180,12 @@ namespace ServerAdmin
         private String reasonParser(String reason)
         {
             String abbr;
-            String temp;
-            temp = reason;
             // Matches the whole reason, ignoring case: "TK" matches, "tk spam" does not.
             if (warningsAbbr.TryGetValue(reason.ToLower(), out abbr))
             {
                 return abbr; //its abbreviated, return full version
             } else
-                return temp; //not abbreviated, return current value.
+                return reason; //not abbreviated, return current value.
         }
         [MethodImpl(MethodImplOptions.Synchronized)]
         private void checkWarningReset(Object source, System.Timers.ElapsedEventArgs e)
