@@ -483,12 +483,12 @@ internal partial class Module1
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	[DllImport("iw5mp_server", EntryPoint = "Cbuf_AddText")]
-	public unsafe static extern void Cbuf_AddText(sbyte* p0);
+	public unsafe static extern void Cbuf_AddText(sbyte* text);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	[DllImport("iw5mp_server", EntryPoint = "Dvar_FindVar")]
-	public unsafe static extern sbyte* Dvar_FindVar(sbyte* p0);
+	public unsafe static extern sbyte* Dvar_FindVar(sbyte* name);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
@@ -537,7 +537,7 @@ internal partial class Module1
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	[DllImport("iw5mp_server", EntryPoint = "SendClientText")]
-	public unsafe static extern void SendClientText(ConnectionInfo_t* p0, int p1, sbyte* p2);
+	public unsafe static extern void SendClientText(ConnectionInfo_t* client, int type, sbyte* text);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
@@ -556,12 +556,12 @@ internal partial class Module1
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	[DllImport("iw5mp_server", EntryPoint = "GetCIClientByNum")]
-	public unsafe static extern ConnectionInfo_t* GetCIClientByNum(int p0);
+	public unsafe static extern ConnectionInfo_t* GetCIClientByNum(int clientNum);
 
 	[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 	[SuppressUnmanagedCodeSecurity]
 	[DllImport("iw5mp_server", EntryPoint = "IsClientValid")]
-	public unsafe static extern int IsClientValid(ConnectionInfo_t* p0);
+	public unsafe static extern int IsClientValid(ConnectionInfo_t* client);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
