@@ -55,7 +55,6 @@ namespace ServerAdmin
                 using (StreamReader sr = new StreamReader("plugins\\serveradmin\\badwords"))
                 {
                     wordList = new List<String>();
-                    char[] splitter = { ' ' };
                     String line;
                     useLangFilter = Boolean.Parse(GetServerCFG("ServerAdmin", "useLangFilter", "false"));
                     while ((line = sr.ReadLine()) != null)
